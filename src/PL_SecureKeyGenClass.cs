@@ -9,9 +9,9 @@ namespace WelreNor
 	public class PL_SecureKeyGenClass
 	{
 
-		private string PLSG_MODULUS_N="";
-		private string PLSG_PUBLIC_KEY="";
-		private string PLSG_PRODUCT_KEY="";
+		internal string PLSG_MODULUS_N="";
+		internal string PLSG_PUBLIC_KEY="";
+		internal string PLSG_PRODUCT_KEY="";
 		private string PLSG_PRODUCT_ID="";
 		private string PLSG_KEY_ID ="";
 		private string PLSG_PAYLOAD ="";

@@ -470,6 +470,7 @@ namespace WelreNor
 
         }
 
+        // The position, counted from 1, of the first character outside HexStr; 0 when all are in it.
         public Int32 Verify_Encoded_String(string encoded_str)
         {
             PLKI_Log_print("Verify_Encoded_String", 0);
@@ -486,7 +487,7 @@ namespace WelreNor
                 }
                 if (j >= HexStr.Length)
                 {
-                    return i;
+                    return i + 1;
                 }
             }
 

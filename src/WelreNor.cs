@@ -236,7 +236,7 @@ namespace WelreNor
     public class PL_PKIClass
     {
         private string pki_n, public_e;
-        private string HexStr = "ABCDEFGHJKLMNPQRSTUWXYZ123456789";
+        private string Base32Chars = "ABCDEFGHJKLMNPQRSTUWXYZ123456789";
         private char PLKI_log_flag;
         public PL_PKIClass()
         {
@@ -400,15 +400,15 @@ namespace WelreNor
                 return "";
 
             PL_BigInteger sum = new PL_BigInteger(0);
-            PL_BigInteger HexStrLen = new PL_BigInteger(HexStr.Length);
+            PL_BigInteger Base32CharsLen = new PL_BigInteger(Base32Chars.Length);
             int curdigit = 0;
 
 
             for (int i = 0; i < encodedstr.Length; i++)
             {
-                curdigit = HexStr.IndexOf(encodedstr.Substring(i, 1));
+                curdigit = Base32Chars.IndexOf(encodedstr.Substring(i, 1));
                 PL_BigInteger curdigitBigInt = new PL_BigInteger(curdigit);
-                sum = (sum.multiply(HexStrLen)).add(curdigitBigInt);
+                sum = (sum.multiply(Base32CharsLen)).add(curdigitBigInt);
             }
             return sum.toString(16);
         }
@@ -466,11 +466,11 @@ namespace WelreNor
             PL_BigInteger HexNum = new PL_BigInteger(hexstr, 16);
             HexNum.PLBG_set_logflag(PLKI_log_flag);
 
-            return HexNum.toString(HexStr.Length);
+            return HexNum.toString(Base32Chars.Length);
 
         }
 
-        // The position, counted from 1, of the first character outside HexStr; 0 when all are in it.
+        // The position, counted from 1, of the first character outside Base32Chars; 0 when all are in it.
         public Int32 Verify_Encoded_String(string encoded_str)
         {
             PLKI_Log_print("Verify_Encoded_String", 0);
@@ -478,14 +478,14 @@ namespace WelreNor
             for (int i = 0; i < encoded_str.Length; i++)
             {
                 Int32 j = 0;
-                for (j = 0; j < HexStr.Length; j++)
+                for (j = 0; j < Base32Chars.Length; j++)
                 {
-                    if (HexStr[j] == encoded_str[i])
+                    if (Base32Chars[j] == encoded_str[i])
                     {
                         break;
                     }
                 }
-                if (j >= HexStr.Length)
+                if (j >= Base32Chars.Length)
                 {
                     return i + 1;
                 }

@@ -92,14 +92,12 @@ namespace WelreNor
                 ManagementObjectSearcher searcher = new ManagementObjectSearcher
                     ("SELECT * FROM Win32_Battery");
 
-                searcher.Get();
-
                 foreach (ManagementObject managementObject in searcher.Get())
                 {
                     string battery_status = "";
                     try
                     {
-                        battery_status = ((managementObject)["BatteryStatus"]).ToString();
+                        battery_status = managementObject["BatteryStatus"].ToString();
                     }
                     catch
                     {
@@ -131,7 +129,7 @@ namespace WelreNor
                 // counts on machines with several.
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    HdiskModel = ((share)["Model"]).ToString();
+                    HdiskModel = share["Model"].ToString();
                     break;
                 }
                 return;
@@ -152,7 +150,7 @@ namespace WelreNor
 
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    CdRomModel = ((share)["Name"]).ToString();
+                    CdRomModel = share["Name"].ToString();
                     break;
                 }
                 return;
@@ -173,7 +171,7 @@ namespace WelreNor
 
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    ScsiController = ((share)["Name"]).ToString();
+                    ScsiController = share["Name"].ToString();
                     break;
                 }
                 return;
@@ -194,7 +192,7 @@ namespace WelreNor
 
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    IdeController = ((share)["Name"]).ToString();
+                    IdeController = share["Name"].ToString();
                     break;
                 }
                 return;
@@ -218,8 +216,8 @@ namespace WelreNor
 
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    this.MotherBoard = this.MotherBoard + ((share)["Manufacturer"]).ToString();
-                    this.MotherBoard = this.MotherBoard + ((share)["Product"]).ToString();
+                    this.MotherBoard = this.MotherBoard + share["Manufacturer"].ToString();
+                    this.MotherBoard = this.MotherBoard + share["Product"].ToString();
                     break;
                 }
                 return;
@@ -244,7 +242,7 @@ namespace WelreNor
                     // IP are skipped.
                     if ((bool)share["IPEnabled"] == true)
                     {
-                        MacAddress = ((share)["MACAddress"]).ToString();
+                        MacAddress = share["MACAddress"].ToString();
                         break;
                     }
                 }
@@ -266,7 +264,7 @@ namespace WelreNor
 
                 foreach (ManagementObject share in searcher.Get())
                 {
-                    VideoCard = ((share)["Name"]).ToString();
+                    VideoCard = share["Name"].ToString();
                     break;
                 }
                 return;
@@ -409,9 +407,7 @@ namespace WelreNor
             }
             MD5 md5 = MD5.Create();//실제로 md5 class는 HashAlgorithm의 객체들의 상속으로 구축된다. 
             byte[] result = md5.ComputeHash(Encoding.ASCII.GetBytes(str));//result값은 16(16 x 8 = 128bit)길이이다. 
-            int returnValue = result[result.Length - 1];
-
-            return (ulong)returnValue;
+            return result[result.Length - 1];
         }
     }
 }

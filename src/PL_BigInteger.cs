@@ -6,9 +6,8 @@ namespace WelreNor
     //PL_BigInteger: the arbitrary-size integer that PL_PKIClass computes with.
     public class PL_BigInteger
     {
-        // Radix 32 writes and reads PL_PKIClass's code alphabet ('A' is 0); other radixes the usual
+        // Radix 32 writes and reads PL_PKIClass.Base32Chars ('A' is 0); other radixes the usual
         // digits, written in lower case.
-        private const string PLBG_CODE_DIGITS = "ABCDEFGHJKLMNPQRSTUWXYZ123456789";
         private const string PLBG_DIGITS = "0123456789abcdefghijklmnopqrstuvwxyz";
 
         private BigInteger PLBG_value;
@@ -60,7 +59,7 @@ namespace WelreNor
         private static string PLBG_get_digits(int iradix)
         {
             if (iradix == 32)
-                return PLBG_CODE_DIGITS;
+                return PL_PKIClass.Base32Chars;
             if (iradix < 2 || iradix > PLBG_DIGITS.Length)
                 throw new ArgumentOutOfRangeException("iradix");
             return PLBG_DIGITS.Substring(0, iradix);

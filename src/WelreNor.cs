@@ -236,7 +236,7 @@ namespace WelreNor
     public class PL_PKIClass
     {
         private string pki_n, public_e;
-        private string Base32Chars = "ABCDEFGHJKLMNPQRSTUWXYZ123456789";
+        internal const string Base32Chars = "ABCDEFGHJKLMNPQRSTUWXYZ123456789";
         private char PLKI_log_flag;
         public PL_PKIClass()
         {
